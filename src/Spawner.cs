@@ -49,13 +49,12 @@ public class Spawner : MonoBehaviour
         icon3.material = gray;
         icon4.material = gray;
         icon5.material = gray;
-        // Icons light on strict greater-than, matching the spawn checks, but the fifth uses >=, so
-        // exactly 5 lights it while fire still refuses.
+        // Icons light on strict greater-than, matching the spawn checks.
         if(currentValue > 1) icon1.material = team;
         if(currentValue > 2) icon2.material = team;
         if(currentValue > 3) icon3.material = team;
         if(currentValue > 4) icon4.material = team;
-        if(currentValue >= 5) icon5.material = team;
+        if(currentValue > 5) icon5.material = team;
         
         // End
     }
