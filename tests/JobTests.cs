@@ -118,11 +118,15 @@ public class JobTests
     [Fact]
     public void Job6_FactoryThrowsTrashAndLoses()
     {
-        var factory = Of(War().factoryA);
+        var factory = Of(War(ai: false).factoryA);
         Step(495);
         Assert.Equal("0", factory.number.text);
         Step(30);
         Assert.Equal("1", factory.number.text);
+        Step(470);
+        Assert.Equal("1", factory.number.text);
+        Step(30);
+        Assert.Equal("2", factory.number.text);
         Assert.False(factory.lost);
         factory.threshold = 1;
         Step();
