@@ -92,7 +92,7 @@ namespace UnityEngine
         {
             foreach (var body in Components<Rigidbody2D>())
             {
-                body.velocity.y -= 9.81f * body.gravityScale * step;
+                body.velocity.y -= 9.81f * step;
                 var next = body.transform.position + body.velocity * step;
                 if (next.y <= 0)
                 {

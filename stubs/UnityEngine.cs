@@ -230,7 +230,6 @@ namespace UnityEngine
     public class Rigidbody2D : Component
     {
         public Vector2 velocity;
-        public float gravityScale = 1;
     }
 
     // A box of size around its transform's position.
