@@ -24,7 +24,7 @@ public class GameManager : MonoBehaviour
     private bool done=false;
     public AudioClip end;
     static bool ai;
-    private bool got_decition = false;
+    private bool got_decision = false;
     private int decision;
     private float time = 0.2f;
     private float delay_time = 1.5f;
@@ -159,7 +159,7 @@ public class GameManager : MonoBehaviour
     {
         // Alternates two steps: pick an action, then wait until the timer runs out before
         // performing it. The first wait is 0.2 s, later ones 1.5 s.
-        if (got_decition){
+        if (got_decision){
             time -= Time.deltaTime;
             if(time<0){
                 switch(decision)
@@ -174,13 +174,13 @@ public class GameManager : MonoBehaviour
                     default:spawnerB.spawn_1();break;
                 }
                 time = delay_time;
-                got_decition = false;
+                got_decision = false;
             }
         }
         else
         {
             decision = Random.Range(0, 5);
-            got_decition = true;
+            got_decision = true;
         }
 
 
