@@ -7,7 +7,7 @@ using UnityEngine;
         public GameObject trashObject;
         public bool teamA = false;
         private Vector2 target;
-        private float InstantiationTimer;
+        private float sweep;
         private float speed;
         private Vector2 direction;
 
@@ -16,7 +16,7 @@ using UnityEngine;
         {
 
             // A random start phase keeps several cannons from sweeping in sync.
-            InstantiationTimer = Random.Range(0f, 1f);
+            sweep = Random.Range(0f, 1f);
             speed = 0.01f;
             if (teamA)
             {
@@ -32,17 +32,17 @@ using UnityEngine;
         {
             // Sweeps back and forth between about -0.2 and 1.2, 0.01 per tick; Lerp clamps, so the
             // aim rests at straight up or fully sideways near each end.
-            InstantiationTimer += speed;
-            if (InstantiationTimer > 1.2f)
+            sweep += speed;
+            if (sweep > 1.2f)
             {
                 speed = speed* -1;
             }
-            if (InstantiationTimer < -0.2f)
+            if (sweep < -0.2f)
             {
                 speed = speed* -1;
             }
 
-            direction = Vector2.Lerp(Vector2.up, target, InstantiationTimer);
+            direction = Vector2.Lerp(Vector2.up, target, sweep);
 
             // Converts the aim direction to a z rotation in degrees, e.g. (1,1) gives 45.
             var angle = Mathf.Atan2(direction.y, direction.x);
