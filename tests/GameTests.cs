@@ -1,14 +1,14 @@
-// One test a job of ../shared/JOBS.md, through the scenes that play/ builds, then the rules they rest on.
+// A test for each thing the game does, through the scenes that play/ builds, then the rules they rest on.
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-public class JobTests
+public class GameTests
 {
     readonly List<string> lines = new();
 
-    public JobTests()
+    public GameTests()
     {
         Program.Register();
         Engine.Output = lines.Add;
@@ -51,7 +51,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job1_MenuChoiceHoldsInWar()
+    public void MenuChoiceHoldsInWar()
     {
         Engine.Load("Menu");
         Take("setAIFalse");
@@ -64,7 +64,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job2_PlayOpensWar()
+    public void PlayOpensWar()
     {
         Engine.Load("Menu");
         Take("PlayGame");
@@ -72,7 +72,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job3_QuitLogsAndEnds()
+    public void QuitLogsAndEnds()
     {
         Engine.Load("Menu");
         Take("QuitGame");
@@ -81,7 +81,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job4_AuthorLinks()
+    public void AuthorLinks()
     {
         Engine.Load("Menu");
         Take("info_norratra", "info_jalvevo", "info_ixmelix");
@@ -90,7 +90,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job5_ResourceGrowsToMaximumAndLightsIcons()
+    public void ResourceGrowsToMaximumAndLightsIcons()
     {
         var a = War().spawnerA;
         Assert.Equal(a.gray, a.icon1.material);
@@ -116,7 +116,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job6_FactoryThrowsTrashAndLoses()
+    public void FactoryThrowsTrashAndLoses()
     {
         var factory = Of(War(ai: false).factoryA);
         Step(495);
@@ -134,7 +134,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job7_TrashJoinsTheNearerPile()
+    public void TrashJoinsTheNearerPile()
     {
         var m = War();
         Give(m.spawnerA, 0, 1);
@@ -148,7 +148,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job8_KeysSpawnUnitsForResourceAndTrash()
+    public void KeysSpawnUnitsForResourceAndTrash()
     {
         var a = War().spawnerA;
         Give(a, 9, 6);
@@ -181,7 +181,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job9_LaserKillsAUnitThatDropsItsTrash()
+    public void LaserKillsAUnitThatDropsItsTrash()
     {
         var m = War(ai: false);
         Give(m.spawnerA, 10, 3);
@@ -214,7 +214,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job10_DroneFliesBobbingAndDropsItsTrash()
+    public void DroneFliesBobbingAndDropsItsTrash()
     {
         var m = War();
         Give(m.spawnerA, 10, 1);
@@ -237,7 +237,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job11_CannonThrowsFiveTrashAlongItsAim()
+    public void CannonThrowsFiveTrashAlongItsAim()
     {
         var a = War().spawnerA;
         Give(a, 10, 5);
@@ -256,7 +256,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job12_ComputerPlaysBInSinglePlayer()
+    public void ComputerPlaysBInSinglePlayer()
     {
         var b = War().spawnerB;
         Give(b, 10, 20);
@@ -274,7 +274,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job13_MusicTurnsHypeAfterThreeLengths()
+    public void MusicTurnsHypeAfterThreeLengths()
     {
         War();
         Assert.Contains("[sound] normal", lines);
@@ -285,7 +285,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job14_LosingEndsTheWar()
+    public void LosingEndsTheWar()
     {
         var m = War();
         Give(m.spawnerA, 10, 1);
@@ -316,7 +316,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job15_VictoryPanelButtons()
+    public void VictoryPanelButtons()
     {
         var m = War();
         Of(m.factoryA).threshold = 0;
@@ -334,7 +334,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job16_EscapeEnds()
+    public void EscapeEnds()
     {
         War();
         Take("escape");
