@@ -1,5 +1,4 @@
 // A test for each thing the game does, through the scenes that play/ builds, then the rules they rest on.
-using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
